@@ -28,6 +28,7 @@ namespace Wizard
 				// Initialize MainWindow wizard
 				myWindow = new MainWindow();
 				this.myWindow.WindowState = WindowState.Normal;
+				this.myWindow.Show();
 			}
 			catch (TypeInitializationException err)
 			{

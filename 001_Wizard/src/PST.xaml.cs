@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using System.Windows.Media;
 using belnerix.ectools.migrator.ui;
 
@@ -23,102 +24,89 @@ namespace Wizard
 			this.tbVersion.Text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 		}
 
-        /// <summary>
-        /// Always returns false; success advances through NextPage directly.
-        /// </summary>
+        private void BrowseButton_Click(object sender, RoutedEventArgs e)
+        {
+            FolderBrowserDialog dia = new FolderBrowserDialog();
+            dia.Description = "Browse for PST file location";
+            dia.ShowNewFolderButton = true;
+
+            if (dia.ShowDialog() == DialogResult.OK)
+            {
+                pstFolderPath.Text = dia.SelectedPath;
+            }
+        }
         public override bool HandleNextPage()
         {
-			// Check whether required fields are filled
-			if(this.pathToPstFile.Text.Equals(""))
-			{
-				// An empty path blocks silently without marking the field.
-				return false;
-			}
-
-            ((MainWindow)this.ParentWindow).StatusText = "";
-			this.pathToPstFile.BorderBrush = Brushes.Black;
-
-			// Change settings
-			// When pst file is source, set pst_store_host
-			if (((MainWindow)this.ParentWindow).Migrator.getConfigurationSetting("datasource_type") == "PST") {
-				((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("pst_store_host", this.pathToPstFile.Text, false);
-			} else {
-				((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("destination_locale", this.localeComboBox.Text, false);
-				((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("pst_store_host", this.pathToPstFile.Text, false);
-				
-				// As destination, the file name without extension must appear inside the name of
-				// an existing .pst file in the same folder; for C:\x\mail.pst a file mailbox.pst
-				// matches.
-				CultureInfo enCulture = new CultureInfo("en");
-				CompareInfo enComp = enCulture.CompareInfo;
-				// Throws if the path has no directory part or the folder does not exist.
-				FileInfo fi = new FileInfo(Path.GetDirectoryName(this.pathToPstFile.Text));
-				IEnumerable<FileInfo> fileList = from file in fi.Directory.EnumerateFiles()
-												 where enComp.IndexOf(file.Name.ToLower(), Path.GetFileNameWithoutExtension(this.pathToPstFile.Text).ToLower(), CompareOptions.IgnoreCase) >= 0
-												 && Path.GetExtension(file.Name).ToLower().Equals(".pst")
-												 select file;
-
-				// No matching .pst file means the destination is refused before initPstStore is
-				// called.
-				if (fileList.Count() == 0)
-				{
-					this.pathToPstFile.BorderBrush = Brushes.Red;
-					((MainWindow)this.ParentWindow).StatusText = "Inittializing destination PST Store failed";
-					return false;
-				}
-			}
-			
-			this.pathToPstFile.BorderBrush = Brushes.Black;
-
-			// Start initializing PST Store
-			((MainWindow)this.ParentWindow).StatusText = "";
-			// Runs on the UI thread, so the window stays unresponsive until the store is opened.
-			uint result = ((MainWindow)this.ParentWindow).Migrator.initPstStore();
-
-            if (result == MAPI_E_NOT_FOUND)
+            MainWindow parentWindow = this.ParentWindow as MainWindow;
+            ECIMigratorInterface migrator = parentWindow.Migrator;
+            int retVal = 0;
+            if (migrator.getConfigurationSetting("datasource_type") == "PST")
             {
-                this.pathToPstFile.BorderBrush = Brushes.Red;
-                ((MainWindow)this.ParentWindow).StatusText = "Inittializing PST Store failed, MAPI_E_NOT_FOUND";
-			} 
-            else if (result != 0)
-            {
-                this.pathToPstFile.BorderBrush = Brushes.Red;
+                // The source format and path come from the same controls as the destination, so
+                // the page configures a single PST location for either role.
+                migrator.changeConfigurationSetting("pst_source_format", isUnicodeFileFormat.IsChecked == true ? "UNICODE" : "");
+                migrator.changeConfigurationSetting("pst_source_path", pstFolderPath.Text);
                 
-                ((MainWindow)this.ParentWindow).StatusText = "Inittializing PST Store failed 0x" + result.ToString("X8");
-
-			} 
-            else
+                // Only the return code of the last init that ran decides the outcome below. If
+                // both source and destination are PST, a source failure is replaced by the result
+                // of the destination init.
+                retVal = migrator.initDataSource();
+                if (retVal == 0)
+                {
+                    parentWindow.StatusText = "Init of PST source successful";
+                }
+            }
+            if (migrator.getConfigurationSetting("destination_type") == "PST")
             {
-                ((MainWindow)this.ParentWindow).StatusText = "Sucessfully initialized PST Store";
-                ((MainWindow)this.ParentWindow).NextPage();
-			}
-			
-            // Returning false keeps the wizard here; NextPage above already moved on when result
-            // is 0.
-            return false;
-        }
+                migrator.changeConfigurationSetting("pst_destination_format", isUnicodeFileFormat.IsChecked == true ? "UNICODE" : "");
+                migrator.changeConfigurationSetting("pst_destination_path", pstFolderPath.Text);
 
-        /// <summary>
-        /// The path is always refilled from pst_store_host, whether or not IsLoadConfig is set.
-        /// </summary>
+                retVal = migrator.initDataDestination();
+                if (retVal == 0)
+                {
+                    parentWindow.StatusText = "Init of PST destination successful";
+                }
+            }
+            if (retVal != 0)
+            {
+                // The error code is shown as 8 hex digits, e.g. -2147467259 appears as 0x80004005.
+                parentWindow.StatusText = "Init failed check log files for details 0x" + retVal.ToString("X8");
+                return false;
+            }
+            return true;
+        }
         private void OnLoad(object sender, RoutedEventArgs e)
         {
-			((MainWindow)this.ParentWindow).LocalTitle = "PST Store";
-			((MainWindow)this.ParentWindow).MainInstruction = "Please provide PST File details";
-			
-			// Fill with most recent values
-			this.pathToPstFile.Text = ((MainWindow)this.ParentWindow).Migrator.getConfigurationSetting("pst_store_host");
-			
-			// Check whether pstfile is source
-			if (((MainWindow)this.ParentWindow).Migrator.getConfigurationSetting("datasource_type") == "PST") {
-				// Hidden keeps the layout space; the locale only matters when PST is the
-				// destination.
-				this.localeComboBox.Visibility = Visibility.Hidden;
-				this.LabelLanguage.Visibility = Visibility.Hidden;
-			} else {
-				this.localeComboBox.Visibility = Visibility.Visible;
-				this.LabelLanguage.Visibility = Visibility.Visible;
-			}
+            MainWindow parentWindow = this.ParentWindow as MainWindow;
+            ECIMigratorInterface migrator = parentWindow.Migrator;
+
+            parentWindow.LocalTitle = "PST File";
+            parentWindow.MainInstruction = "PST File Location Configuration";
+
+            // Restores settings from a loaded configuration. When the data source is not PST, the
+            // destination keys are read.
+            if (parentWindow.IsLoadConfig)
+            {
+                if (migrator.getConfigurationSetting("datasource_type") == "PST")
+                {
+                    isUnicodeFileFormat.IsChecked = (migrator.getConfigurationSetting("pst_source_format") == "UNICODE");
+                    pstFolderPath.Text = migrator.getConfigurationSetting("pst_source_path");
+                }
+                else
+                {
+                    isUnicodeFileFormat.IsChecked = (migrator.getConfigurationSetting("pst_destination_format") == "UNICODE");
+                    pstFolderPath.Text = migrator.getConfigurationSetting("pst_destination_path");
+                }
+            }
+
+            if (migrator.getConfigurationSetting("datasource_type") == "PST")
+            {
+                fileLocationComment.Text = "Specifiy the directory where PST files are read from, default is the migrator program directory";
+            }
+            else
+            {
+                fileLocationComment.Text = "Specifiy the directory where PST files are saved to, default is the migrator program directory";
+            }
         }
-	}
+    }
 }
