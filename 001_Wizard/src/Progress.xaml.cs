@@ -47,8 +47,13 @@ namespace Wizard
             {
                 System.IO.Directory.CreateDirectory(folderPath);
             }
-            ((MainWindow)this.ParentWindow).Migrator.SetHTMLReportFileName(folderPath + "\\Migrator_Report.htm");
+            HTMLReportFullPath = folderPath + "\\Migrator_Report.htm";
+            ((MainWindow)this.ParentWindow).Migrator.SetHTMLReportFileName(HTMLReportFullPath);
         }
+        /// <summary>
+        /// Where the engine writes the report of the run; the Result page shows it.
+        /// </summary>
+        public string HTMLReportFullPath { get; private set; }
 
         /// <summary>
         /// Starts the migration through the engine with this page's callback attached. On a
