@@ -115,9 +115,7 @@ namespace MigratorTests
                 migrator.changeConfigurationSetting("coupling_csv_delimeter", ";");
                 Assert.Equal(0, migrator.initDataMigratorCouple());
                 RecordingCallback callback = new RecordingCallback();
-                ECMigratorCaller caller = new ECMigratorCaller();
-                caller.setCallback(callback);
-                Assert.Equal(0, migrator.startMigration(caller));
+                Assert.Equal(0, migrator.startMigration(callback.Caller));
                 callback.WaitFinished();
                 Assert.Contains("progress 1/2 alice@old alice", callback.Calls);
                 Assert.Contains("progress 2/2 bob@old bob", callback.Calls);
@@ -129,7 +127,6 @@ namespace MigratorTests
                 Assert.Equal(0, migrator.initDataMigratorCouple());
                 migrator.changeConfigurationSetting("datasource_type", "Belnerix");
                 Assert.Equal(MAPI_E_NOT_FOUND, migrator.initDataMigratorCouple());
-                GC.KeepAlive(caller);
             }
         }
 
@@ -141,15 +138,17 @@ namespace MigratorTests
                 migrator.changeConfigurationSetting("coupling_type", "CSV");
                 migrator.changeConfigurationSetting("coupling_csv_file_path", "missing.csv");
                 Assert.Equal(MAPI_E_NOT_FOUND, migrator.initDataMigratorCouple());
+                Assert.NotEqual(0, migrator.startMigration());
 
-                File.WriteAllText("users.csv", "alice@old,alice\nbob@old\n");
+                // An empty delimiter is a comma.
+                File.WriteAllText("users.csv", "alice@old,alice\n");
                 migrator.changeConfigurationSetting("coupling_csv_file_path", "users.csv");
                 migrator.changeConfigurationSetting("coupling_csv_delimeter", "");
+                Assert.Equal(0, migrator.initDataMigratorCouple());
+                File.WriteAllText("users.csv", "alice@old,alice\nbob@old\n");
                 Assert.Equal(MAPI_E_INVALID_PARAMETER, migrator.initDataMigratorCouple());
-
                 File.WriteAllText("users.csv", "\n");
                 Assert.Equal(MAPI_E_NOT_FOUND, migrator.initDataMigratorCouple());
-                Assert.NotEqual(0, migrator.startMigration());
             }
         }
 

@@ -51,12 +51,21 @@ namespace MigratorTests
         }
     }
 
-    /// <summary>Records every call the engine makes, as the wizard's Progress page receives them.</summary>
+    /// <summary>
+    /// Records every call the engine makes, as the wizard's Progress page receives them, through the
+    /// caller it holds.
+    /// </summary>
     public class RecordingCallback : ECMigratorCallback
     {
+        public readonly ECMigratorCaller Caller = new ECMigratorCaller();
         public readonly List<string> Calls = new List<string>();
         public readonly ManualResetEventSlim Finished = new ManualResetEventSlim();
         public Action<int> OnProgress = delegate { };
+
+        public RecordingCallback()
+        {
+            Caller.setCallback(this);
+        }
 
         private void Record(string call)
         {

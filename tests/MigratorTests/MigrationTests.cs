@@ -14,13 +14,11 @@ namespace MigratorTests
             using (ECMigrator migrator = PstToPst("in", "out", "bob", "alice"))
             {
                 RecordingCallback callback = new RecordingCallback();
-                ECMigratorCaller caller = new ECMigratorCaller();
-                caller.setCallback(callback);
                 Assert.Equal(0, migrator.setDateTimeFilter("2021-06-01"));
                 migrator.setLogFile(Dir, "migrator.log");
                 migrator.SetHTMLReportFileName(Path.Combine(Dir, "report.htm"));
 
-                Assert.Equal(0, migrator.startMigration(caller));
+                Assert.Equal(0, migrator.startMigration(callback.Caller));
                 callback.WaitFinished();
 
                 Assert.Equal(new[] {
@@ -34,7 +32,6 @@ namespace MigratorTests
                 Assert.Contains("2021-06-01", report);
                 Assert.Contains("<td>alice</td><td>alice</td><td>yes</td>", report);
                 Assert.Contains("<td>bob</td><td>bob</td><td>yes</td>", report);
-                GC.KeepAlive(caller);
             }
         }
 
@@ -44,9 +41,7 @@ namespace MigratorTests
             using (ECMigrator migrator = PstToPst("in", "out", "carol"))
             {
                 RecordingCallback callback = new RecordingCallback();
-                ECMigratorCaller caller = new ECMigratorCaller();
-                caller.setCallback(callback);
-                migrator.setCaller(caller);
+                migrator.setCaller(callback.Caller);
                 Assert.Equal(0, migrator.startMigration());
                 callback.WaitFinished();
                 Assert.Contains("progress 1/1 carol carol", callback.Calls);
@@ -60,7 +55,6 @@ namespace MigratorTests
                 for (int i = 0; i < 600 && !(File.Exists("report.htm") && File.ReadAllText("report.htm").Contains("</html>")); i++)
                     Thread.Sleep(50);
                 Assert.Contains("<td>carol</td><td>carol</td><td>yes</td>", File.ReadAllText("report.htm"));
-                GC.KeepAlive(caller);
             }
         }
 
@@ -71,11 +65,9 @@ namespace MigratorTests
             {
                 RecordingCallback callback = new RecordingCallback();
                 callback.OnProgress = mailbox => migrator.stopMigration(false);
-                ECMigratorCaller caller = new ECMigratorCaller();
-                caller.setCallback(callback);
                 migrator.SetHTMLReportFileName("report.htm");
 
-                Assert.Equal(0, migrator.startMigration(caller));
+                Assert.Equal(0, migrator.startMigration(callback.Caller));
                 callback.WaitFinished();
 
                 Assert.Single(callback.Calls, call => call.StartsWith("progress"));
@@ -87,7 +79,6 @@ namespace MigratorTests
                 Assert.Contains("<td>a</td><td>a</td><td>yes</td>", report);
                 Assert.Contains("<td>b</td><td>b</td><td>no</td>", report);
                 Assert.Contains("<td>c</td><td>c</td><td>no</td>", report);
-                GC.KeepAlive(caller);
             }
         }
 
@@ -99,14 +90,11 @@ namespace MigratorTests
             {
                 RecordingCallback callback = new RecordingCallback();
                 callback.OnProgress = mailbox => release.Wait(TimeSpan.FromSeconds(60));
-                ECMigratorCaller caller = new ECMigratorCaller();
-                caller.setCallback(callback);
 
-                Assert.Equal(0, migrator.startMigration(caller));
-                Assert.Equal(MAPI_E_BUSY, migrator.startMigration(caller));
+                Assert.Equal(0, migrator.startMigration(callback.Caller));
+                Assert.Equal(MAPI_E_BUSY, migrator.startMigration(callback.Caller));
                 release.Set();
                 callback.WaitFinished();
-                GC.KeepAlive(caller);
             }
         }
     }
