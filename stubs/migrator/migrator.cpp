@@ -155,9 +155,14 @@ class ECIMigratorInterface {
   // An empty folder setting means the working directory.
   static std::string folder(const std::string &path) { return path.empty() ? "." : path; }
 
-  // Checks the settings of the source or destination, "<type>_<role>_...", by its type.
+  // The settings of a source or destination are named "<type>_<role>_...".
+  static std::string keys(const std::string &type, const std::string &role) {
+    return (type == "Exchange" ? "exchange_" : type == "PST" ? "pst_" : "belnerix_") + role + "_";
+  }
+
+  // Checks the settings of the source or destination by its type.
   int connect(const std::string &role, const std::string &type) {
-    std::string prefix = (type == "Exchange" ? "exchange_" : type == "Belnerix" ? "belnerix_" : "pst_") + role + "_";
+    std::string prefix = keys(type, role);
     if (type == "Exchange" || type == "Belnerix") {
       if (type == "Exchange" && !get(prefix + "profile").empty()) return 0;
       if (get(prefix + "host").empty()) return MAPI_E_NETWORK_ERROR;
@@ -260,15 +265,14 @@ public:
         found.push_back(couple);
       }
     } else if (type == "PST" || type == "Exchange") {
-      std::string source = get("datasource_type");
+      std::string source = get("datasource_type"), prefix = keys(source, "source");
       if (source == "PST") {
         std::error_code error;
-        for (const auto &entry : fs::directory_iterator(folder(get("pst_source_path")), error))
+        for (const auto &entry : fs::directory_iterator(folder(get(prefix + "path")), error))
           if (entry.is_regular_file() && entry.path().extension() == ".pst")
             found.push_back({entry.path().stem().string(), entry.path().stem().string()});
         std::sort(found.begin(), found.end(), [](const Couple &a, const Couple &b) { return a.source < b.source; });
       } else {
-        std::string prefix = source == "Exchange" ? "exchange_source_" : "belnerix_source_";
         std::string name = get(prefix + "profile");
         if (name.empty()) name = get(prefix + "admin_user");
         if (!name.empty()) found.push_back({name, name});
