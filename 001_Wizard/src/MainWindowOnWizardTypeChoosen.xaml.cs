@@ -81,14 +81,14 @@ namespace Wizard
             // The progress page is recognised by position; a changed page order would make this
             // test miss it.
             var indexOfProgressPage = listOfPages.IndexOf((Page)this.ContentArea.Content);
-            if(progressPage == indexOfProgressPage)
+            
+			// The migration is stopped only after the question, when the window closes; on Cancel
+			// it goes on.
+			MessageBoxResult result = MessageBox.Show(message, caption, button, icon);
+            if(progressPage == indexOfProgressPage && result != MessageBoxResult.Cancel)
             {
 	  			((Progress)listOfPages[progressPage]).stopMigration(false);
             }
-            
-			// The migration is stopped before the question, so it is stopped even if the user then
-			// cancels closing.
-			MessageBoxResult result = MessageBox.Show(message, caption, button, icon);
 			switch(result)
 			{
 				case MessageBoxResult.Yes:
