@@ -35,10 +35,9 @@ namespace Wizard
 			((MainWindow)this.ParentWindow).StatusText = "";
 
 			// Check for filled in required fields 
-			if((this.adminUserTextBox.Text.Equals("") && this.adminPasswordTextBox.Password.Equals("") && this.serverAddressTextBox.Text.Equals("")))
+			if((this.adminUserTextBox.Text.Equals("") || this.adminPasswordTextBox.Password.Equals("") || this.serverAddressTextBox.Text.Equals("")))
 			{
-				// Blocks only when all three fields are empty; any single filled field lets the
-				// connect go ahead.
+				// Blocks when any of the three fields is empty.
 				return false;
 			}
 
@@ -130,14 +129,14 @@ namespace Wizard
                 this.serverAddressTextBox.Text = migrator.getConfigurationSetting("belnerix_source_host");
                 this.adminUserTextBox.Text = migrator.getConfigurationSetting("belnerix_source_admin_user");
                 this.adminPasswordTextBox.Password = migrator.getConfigurationSetting("belnerix_source_admin_password");
-                // Boolean.Parse throws if the saved value is missing or not "True" or "False".
-                this.useSSL.IsChecked = Boolean.Parse(migrator.getConfigurationSetting("belnerix_source_use_ssl"));	
+                // A missing value or one other than "True" or "False" leaves SSL unchecked.
+                this.useSSL.IsChecked = Boolean.TryParse(migrator.getConfigurationSetting("belnerix_source_use_ssl"), out bool sourceSsl) && sourceSsl;	
             } else if (mainWindow.IsLoadConfig) {
                 this.serverAddressTextBox.Text = migrator.getConfigurationSetting("belnerix_destination_host");
                 this.adminUserTextBox.Text = migrator.getConfigurationSetting("belnerix_destination_admin_user");
                 this.adminPasswordTextBox.Password = migrator.getConfigurationSetting("belnerix_destination_admin_password");
                 // Same parse rule for the destination key.
-                this.useSSL.IsChecked = Boolean.Parse(migrator.getConfigurationSetting("belnerix_destination_use_ssl"));
+                this.useSSL.IsChecked = Boolean.TryParse(migrator.getConfigurationSetting("belnerix_destination_use_ssl"), out bool destinationSsl) && destinationSsl;
 			}
         }
 	}

@@ -58,6 +58,7 @@ namespace Wizard
 					// the cast to short.
 					IntelleSoft.BugTrap.ExceptionHandler.SupportPort = (short)(int)portValue;
 				}
+				belnerixKey.Close();
 			}
 			
             // Order fixes the indexes in the constants above and in the OnExchange and related

@@ -64,6 +64,11 @@ namespace Wizard
                 ((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("coupling_type", "CSV");
             }
             ((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("coupling_csv_file_path", csvFileName.Text);
+            // An empty delimiter is replaced with a comma before the couples are built.
+            if(csvDelimeter.Text.Length == 0)
+            {
+                csvDelimeter.Text = ",";
+            }
             ((MainWindow)this.ParentWindow).Migrator.changeConfigurationSetting("coupling_csv_delimeter", csvDelimeter.Text);
 
             retVal = ((MainWindow)this.ParentWindow).Migrator.initDataMigratorCouple();
@@ -76,12 +81,6 @@ namespace Wizard
             }
 
             ((MainWindow)this.ParentWindow).StatusText = "Creating couples successful";
-            // An empty delimiter is replaced with a comma only after the couples are built, so
-            // initDataMigratorCouple received the empty value.
-            if(csvDelimeter.Text.Length == 0)
-            {
-                csvDelimeter.Text = ",";
-            }
             return true;
         }
         private void OnLoad(object sender, RoutedEventArgs e)

@@ -47,16 +47,15 @@ namespace Wizard
                 migrator.changeConfigurationSetting("pst_source_format", isUnicodeFileFormat.IsChecked == true ? "UNICODE" : "");
                 migrator.changeConfigurationSetting("pst_source_path", pstFolderPath.Text);
                 
-                // Only the return code of the last init that ran decides the outcome below. If
-                // both source and destination are PST, a source failure is replaced by the result
-                // of the destination init.
+                // If both source and destination are PST, a source failure skips the destination
+                // init and is reported below.
                 retVal = migrator.initDataSource();
                 if (retVal == 0)
                 {
                     parentWindow.StatusText = "Init of PST source successful";
                 }
             }
-            if (migrator.getConfigurationSetting("destination_type") == "PST")
+            if (retVal == 0 && migrator.getConfigurationSetting("destination_type") == "PST")
             {
                 migrator.changeConfigurationSetting("pst_destination_format", isUnicodeFileFormat.IsChecked == true ? "UNICODE" : "");
                 migrator.changeConfigurationSetting("pst_destination_path", pstFolderPath.Text);
