@@ -61,8 +61,8 @@ namespace Wizard
 				belnerixKey.Close();
 			}
 			
-            // Order fixes the indexes in the constants above and in the OnExchange and related
-            // handlers; slots 2 and 3 are replaced once a wizard type is chosen.
+            // Order fixes the indexes in the constants above, which the OnExchange and related
+            // handlers use; slots 2 and 3 are replaced once a wizard type is chosen.
             this.Pages.Add(new Welcome(this));  
             this.Pages.Add( new DateFilterLogging(this));
             this.Pages.Add( new Exchange(this));

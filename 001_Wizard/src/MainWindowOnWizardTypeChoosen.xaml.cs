@@ -13,10 +13,10 @@ namespace Wizard
         public void OnExchange (object sender, RoutedEventArgs e)
         {
             // Change the pages of the wizard
-            this.Pages[2] = new Exchange(this);
+            this.Pages[dataSourcePage] = new Exchange(this);
             // Fresh page instances replace slots 2 and 3, so values typed on a previous route are
             // not kept.
-            this.Pages[3] = new Belnerix(this);
+            this.Pages[dataDestinationPage] = new Belnerix(this);
             
             // Change the destination type and data source to exchange
             this.m_Migrator.changeConfigurationSetting("datasource_type", "Exchange", false);
@@ -34,9 +34,9 @@ namespace Wizard
         public void OnPSTFile (object sender, RoutedEventArgs e)
         {
             // Change the pages of the wizard
-            this.Pages[2] = new PST(this);
+            this.Pages[dataSourcePage] = new PST(this);
             // PST as source and the groupware server as destination.
-            this.Pages[3] = new Belnerix(this);
+            this.Pages[dataDestinationPage] = new Belnerix(this);
    
             // Change the destination type and data source to pst file
             this.m_Migrator.changeConfigurationSetting("destination_type", "Belnerix", false);
@@ -54,9 +54,9 @@ namespace Wizard
         public void OnBelnerixToPSTFile(object sender, RoutedEventArgs e)
         {
             // Change the pages of the wizard
-            this.Pages[2] = new Belnerix(this);
+            this.Pages[dataSourcePage] = new Belnerix(this);
             // Reverse route: the server page is the source and PST the destination.
-            this.Pages[3] = new PST(this);
+            this.Pages[dataDestinationPage] = new PST(this);
    
             // Change the destination type and data source to pst file
             this.m_Migrator.changeConfigurationSetting("destination_type", "PST", false);
