@@ -80,12 +80,12 @@ namespace Wizard
             var listOfPages = belnerix.ectools.migrator.ui.AeroWizard.GetPages(this);
             // The progress page is recognised by position; a changed page order would make this
             // test miss it.
-            var indexOfProgressPage = listOfPages.IndexOf((Page)this.ContentArea.Content);
+            var indexOfCurrentPage = listOfPages.IndexOf((Page)this.ContentArea.Content);
             
 			// The migration is stopped only after the question, when the window closes; on Cancel
 			// it goes on.
 			MessageBoxResult result = MessageBox.Show(message, caption, button, icon);
-            if(progressPage == indexOfProgressPage && result != MessageBoxResult.Cancel)
+            if(progressPage == indexOfCurrentPage && result != MessageBoxResult.Cancel)
             {
 	  			((Progress)listOfPages[progressPage]).stopMigration(false);
             }
