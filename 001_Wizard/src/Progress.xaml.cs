@@ -235,8 +235,6 @@ namespace Wizard
                 return;
             }
 
-            string strLocalMsg = szNameOfMessageBeingMigrated;
-            
             progressBarFolders.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(
             delegate
             {
@@ -264,7 +262,7 @@ namespace Wizard
                 else if(numberOfMessagesToMigrate == currentlyMigrated)
                     messageProgress.Text = "Migrated messages " + currentlyMigrated + "/" + numberOfMessagesToMigrate + " [DONE]";
                 else
-                    messageProgress.Text = "Migrating message " + currentlyMigrated + "/" + numberOfMessagesToMigrate + " [" + strLocalMsg + "]";
+                    messageProgress.Text = "Migrating message " + currentlyMigrated + "/" + numberOfMessagesToMigrate + " [" + szNameOfMessageBeingMigrated + "]";
             }));
         }
 
